@@ -33,8 +33,8 @@ public static class Host
             title.t_HISCORE = Text("t_HISCORE");
             title.mess = Text("mess");
             title.mess.text = "PUSH SPACE KEY";
-            title.sound_start = new AudioClip { name = "sound_start" };
-            title.sound_game_start = new AudioClip { name = "sound_game_start" };
+            title.sound_start = Clip("sound_start");
+            title.sound_game_start = Clip("sound_game_start");
         };
         SceneManager.scenes["STAGE1"] = () =>
         {
@@ -46,11 +46,11 @@ public static class Host
             var pacman = pac.AddComponent<PACMAN>();
             for (int i = 0; i < 4; i++) pacman.MON_SCORE_[i] = Prefab("MON_SCORE" + i);
             for (int i = 0; i < 2; i++) pacman.FRUIT_SCORE_[i] = Prefab("FRUIT_SCORE" + i);
-            pacman.sound_pac = new AudioClip { name = "sound_pac" };
-            pacman.sound_pac_BIG = new AudioClip { name = "sound_pac_BIG" };
-            pacman.sound_pac_DOWN = new AudioClip { name = "sound_pac_DOWN" };
-            pacman.sound_kowai = new AudioClip { name = "sound_kowai" };
-            pacman.sound_MONEAT = new AudioClip { name = "sound_MONEAT" };
+            pacman.sound_pac = Clip("sound_pac");
+            pacman.sound_pac_BIG = Clip("sound_pac_BIG");
+            pacman.sound_pac_DOWN = Clip("sound_pac_DOWN");
+            pacman.sound_kowai = Clip("sound_kowai");
+            pacman.sound_MONEAT = Clip("sound_MONEAT");
             foreach (var (tag, x) in new[] { ("DOT", 1), ("DOT", 2), ("DOT", 3), ("DOTB", 4), ("DOTB", 5), ("FRUIT", 6) })
                 new GameObject(tag) { tag = tag }.transform.position = new Vector3(x, 0, 0);
         };
@@ -58,7 +58,7 @@ public static class Host
         {
             var ending = WithAudio("EndingScene").AddComponent<EndingScene>();
             ending.PAC = Prefab("PAC");
-            ending.END2 = new AudioClip { name = "END2" };
+            ending.END2 = Clip("END2");
             ending.t_SCORE = Text("t_SCORE");
             ending.t_HISCORE = Text("t_HISCORE");
         };
@@ -110,6 +110,8 @@ public static class Host
         gameObject.AddComponent<AudioSource>();
         return gameObject;
     }
+
+    static AudioClip Clip(string name) => new AudioClip { name = name };
 
     static TextMeshProUGUI Text(string name) => new GameObject(name).AddComponent<TextMeshProUGUI>();
 

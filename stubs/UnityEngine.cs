@@ -154,6 +154,7 @@ namespace UnityEngine
             Time.time += deltaTime;
             Start();
             Run("Update", b => b.started);
+            // due within the float rounding of the frame clock
             foreach (var i in invokes.Where(i => i.time <= Time.time + 0.001f).OrderBy(i => i.time).ToList())
                 if (invokes.Remove(i) && objects.Contains(i.target.gameObject)) Call(i.target, i.method);
             if (SceneManager.next == null) return;
