@@ -105,6 +105,9 @@ public class PACMAN : MonoBehaviour
          if(SOUND_SW && ON_POWER_UP == 0){
             audioSource.PlayOneShot(sound_kowai);
          }
+         if(IJIKE_RENZOKU == 4){
+            IJIKE_RENZOKU = 0;
+         }
          ON_POWER_UP++;
          Debug.Log("POWER UP   ON_POWER_UP"+ON_POWER_UP); 
          GameMain.GET_POWERUP = true;

@@ -105,6 +105,9 @@ public class JobTests
         Assert.True(Find("MON_SCORE3(Clone)").transform.rotation.eulerAngles.y > 150);
         Host.Do("wait 2.1");
         Assert.DoesNotContain(Engine.objects, o => o.name.StartsWith("MON_SCORE"));
+        GameMain.MON_MODE[0] = 0;  // monster 0 back home, as the monsters' own script (not in this project) sets it
+        Host.Do("touch DOTB");
+        Assert.EndsWith("score 10450 dots 2 modes 2,2,2,2", Host.Do("touch 0"));
     }
 
     [Fact]
