@@ -36,7 +36,7 @@ public class EndingScene : MonoBehaviour
     void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape)) { Application.Quit(); }
-        if (UnityEngine.Input.GetKey(UnityEngine.KeyCode.Space) && one_pass)
+        if (Input.GetKey(KeyCode.Space) && one_pass)
         {
             one_pass = false;
             if (SOUND_SW) {audioSource.Stop();}

@@ -229,7 +229,7 @@ public class PACMAN : MonoBehaviour
       }else{
          IJIKE_RENZOKU = 0;
          ON_POWER_UP = 0;
-         Debug.Log(("POWER OFF"));
+         Debug.Log("POWER OFF");
          GameMain.GET_POWERUP = false;
          for(int i=0; i<4; i++)
          {
