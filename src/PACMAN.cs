@@ -148,9 +148,7 @@ public class PACMAN : MonoBehaviour
             GameMain.MONSTER[2, no].transform.rotation = Quaternion.Euler(0, angle[angle_no], 0);         
             one_pass = true;
             GameMain.score = GameMain.score + GET_IJIKE_SCORE[IJIKE_RENZOKU];
-            Vector3 IjikeDeathPos;
-            IjikeDeathPos = other.transform.position;
-            MON_SCORE[IJIKE_RENZOKU] = Instantiate(MON_SCORE_[IJIKE_RENZOKU], IjikeDeathPos, Quaternion.identity);
+            MON_SCORE[IJIKE_RENZOKU] = Instantiate(MON_SCORE_[IJIKE_RENZOKU], other.transform.position, Quaternion.identity);
             DSP_MOJI_M[IJIKE_RENZOKU] = true;
 
             switch (IJIKE_RENZOKU)
@@ -183,9 +181,7 @@ public class PACMAN : MonoBehaviour
          var no = GameController.STAGE;
          GameMain.score = GameMain.score + 1000 + no * 1000;
          DSP_MOJI_F = true;
-         Vector3 FruitPos;
-         FruitPos = other.transform.position;
-         FRUIT_SCORE = Instantiate(FRUIT_SCORE_[no], FruitPos, Quaternion.identity);
+         FRUIT_SCORE = Instantiate(FRUIT_SCORE_[no], other.transform.position, Quaternion.identity);
          Invoke("FRUIT_SCORE_DSP_OFF", 3f);
          if(SOUND_SW){
             audioSource.PlayOneShot(sound_pac_BIG);
