@@ -27,8 +27,8 @@ public class EndingScene : MonoBehaviour
         one_pass = true;
         if (SOUND_SW) { audioSource.PlayOneShot(END2); }
 
-        Vector3 PLZ = new Vector3(0.0f, -0.4f, -6.0f);
-        Instantiate(PAC, PLZ, Quaternion.identity).transform.rotation = Quaternion.Euler(0, 90, 0);
+        Vector3 PACPOS = new Vector3(0.0f, -0.4f, -6.0f);
+        Instantiate(PAC, PACPOS, Quaternion.identity).transform.rotation = Quaternion.Euler(0, 90, 0);
 
     }
 
