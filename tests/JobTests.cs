@@ -1,4 +1,4 @@
-// The jobs of ../shared/JOBS.md, played through the start's scene building and commands.
+// What the game does, from title to ending, played through the start's scene building and commands.
 using System;
 using System.IO;
 using System.Linq;
